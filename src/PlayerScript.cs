@@ -122,7 +122,7 @@ public class PlayerScript : MonoBehaviour
 
     public void FaceDir(Vector3 dir)
     {
-        camRot.y = Mathf.Atan2(dir.z, dir.x) * Mathf.Rad2Deg;
+        camRot.y = Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg;
         camRot.x = 0;
         SetCam();
     }
