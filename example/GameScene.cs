@@ -10,9 +10,9 @@ using UnityEngine.UI;
 /// </summary>
 public class GameScene
 {
-    public const int levelLayer = 6;
-    public const int playerLayer = 7;
-    public const int hatLayer = 8;
+    const int levelLayer = 6;
+    const int playerLayer = 7;
+    const int hatLayer = 8;
     public PlayerScript[] players = new PlayerScript[2];
     public ProjectileScript[] projectiles = new ProjectileScript[2];
     public BambooScript bamboo;
