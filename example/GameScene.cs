@@ -23,8 +23,7 @@ public class GameScene
         new GameObject("Root").AddComponent<RootScript>();
         for (int i = 0; i < 2; i++)
         {
-            scene.players[i] = BuildPlayer(i, new Vector3(i * 4 - 2, 1, 0));
-            scene.projectiles[i] = scene.players[i].transform.Find("Projectile").GetComponent<ProjectileScript>();
+            BuildPlayer(scene, i, new Vector3(i * 4 - 2, 1, 0));
         }
 
         GameObject rationerObject = new GameObject("ScreenShareRationer");
@@ -65,7 +64,7 @@ public class GameScene
         return scene;
     }
 
-    static PlayerScript BuildPlayer(int index, Vector3 position)
+    static void BuildPlayer(GameScene scene, int index, Vector3 position)
     {
         GameObject player = new GameObject("Player" + index);
         player.transform.position = position;
@@ -102,7 +101,8 @@ public class GameScene
         Print(script.OnTeleport, prefix + "OnTeleport");
         Print(script.OnTeleportDone, prefix + "OnTeleportDone");
         Print(projectile.onHit, prefix + "onHit");
-        return script;
+        scene.players[index] = script;
+        scene.projectiles[index] = projectile;
     }
 
     static GameObject Child(string name, Transform parent, Vector3 localPosition, bool ui = false)
