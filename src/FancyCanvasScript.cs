@@ -29,10 +29,10 @@ public class FancyCanvasScript : MonoBehaviour
         damageRight = transform.Find("DamageRight").GetComponent<Image>();
         damageLeftStartColor = damageLeft.color;
         damageRightStartColor = damageRight.color;
-        // Both flashes start black; LateUpdate only recolours a side once its amount is set above
+        // Both flashes start clear; LateUpdate only recolours a side once its amount is set above
         // zero.
-        damageLeft.color = new Color(0, 0, 0);
-        damageRight.color = new Color(0, 0, 0);
+        damageLeft.color = new Color(0, 0, 0, 0);
+        damageRight.color = new Color(0, 0, 0, 0);
     }
 
     // Update is called once per frame

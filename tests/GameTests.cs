@@ -128,6 +128,9 @@ public class GameTests
     [Fact]
     public void HittingTheOtherPlayerScoresAndMovesTheScreenShare()
     {
+        // Before any hit both flashes are clear, so neither half of the screen is covered.
+        foreach (string side in new[] { "DamageLeft", "DamageRight" })
+            Assert.Equal(0, canvas.transform.Find(side).GetComponent<UnityEngine.UI.Image>().color.a);
         Score(p0);
         Assert.Equal(Gamestate.points, rationer.activeGameState);
         float share = 0.5f + 1f / (2 * rationer.pointsToWin);
