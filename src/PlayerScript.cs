@@ -233,7 +233,7 @@ public class PlayerScript : MonoBehaviour
             // Clamped so the index never reads past the arc; reaching the last point ends the
             // teleport below.
             teleportArchPoint = Mathf.Clamp(teleportArchPoint, 0, projectile.arch.Count - 1);
-            transform.position = Dampen.Damp(Vector3.Lerp(projectile.arch[(int)Mathf.Max(teleportArchPoint, 0)], projectile.arch[Mathf.Min(teleportArchPoint + 1, projectile.arch.Count - 1)], teleportLerpAmount), transform.position, 0.3f);
+            transform.position = Dampen.Damp(Vector3.Lerp(projectile.arch[Mathf.Max(teleportArchPoint, 0)], projectile.arch[Mathf.Min(teleportArchPoint + 1, projectile.arch.Count - 1)], teleportLerpAmount), transform.position, 0.3f);
 
             if (teleportArchPoint >= projectile.arch.Count - 1)
             {

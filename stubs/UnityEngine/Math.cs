@@ -144,6 +144,7 @@ namespace UnityEngine
         public static float Cos(float f) => MathF.Cos(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Max(float a, float b) => MathF.Max(a, b);
+        public static int Max(int a, int b) => Math.Max(a, b);
         public static int Min(int a, int b) => Math.Min(a, b);
         public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
