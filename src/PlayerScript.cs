@@ -226,9 +226,9 @@ public class PlayerScript : MonoBehaviour
             teleportLerpAmount += 0.6f * RootScript.timescale;
             if(teleportLerpAmount > 1)
             {
-                int intVar = Mathf.FloorToInt(teleportLerpAmount);
-                teleportLerpAmount -= intVar;
-                teleportArchPoint += intVar;
+                int wholeSegments = Mathf.FloorToInt(teleportLerpAmount);
+                teleportLerpAmount -= wholeSegments;
+                teleportArchPoint += wholeSegments;
             }
             // Clamped so the index never reads past the arc; reaching the last point ends the
             // teleport below.
