@@ -139,9 +139,9 @@ public class PlayerScript : MonoBehaviour
         if (rStick.magnitude > 0.1f)
         {
             // Aiming slows while charging: full speed at charge 0, down to 30% at full charge.
-            float backupFireCharge = Mathf.Clamp01(0.3f + (1 - fireChargeAmount) * 0.7f);
-            camRot.y = Mathf.Repeat(camRot.y + rStick.x * aimSensitivity.x * backupFireCharge * RootScript.timescale, 360);
-            camRot.x = Mathf.Clamp(camRot.x + rStick.y * aimSensitivity.y * backupFireCharge * RootScript.timescale, -90, 90);
+            float aimSpeedFactor = Mathf.Clamp01(0.3f + (1 - fireChargeAmount) * 0.7f);
+            camRot.y = Mathf.Repeat(camRot.y + rStick.x * aimSensitivity.x * aimSpeedFactor * RootScript.timescale, 360);
+            camRot.x = Mathf.Clamp(camRot.x + rStick.y * aimSensitivity.y * aimSpeedFactor * RootScript.timescale, -90, 90);
             SetCam();
         }
 
