@@ -47,14 +47,14 @@ public class ProjectileScript : MonoBehaviour
             speed.y -= 0.01f * RootScript.timescale;
             transform.position += speed * RootScript.timescale;
             transform.forward = speed;
-            RaycastHit ray;
-            if (Physics.Linecast(prevPos, transform.position, out ray, playerAndLevelLayers))
+            RaycastHit hit;
+            if (Physics.Linecast(prevPos, transform.position, out hit, playerAndLevelLayers))
             {
                 // Checks the layer masks in order: player, then level, then hat.
-                if((playerMask.value & 1 << ray.transform.gameObject.layer) > 0)
+                if((playerMask.value & 1 << hit.transform.gameObject.layer) > 0)
                 {
                     // Hitting its own owner ends the shot without scoring.
-                    if (ray.transform.GetComponentInParent<PlayerScript>() != owner)
+                    if (hit.transform.GetComponentInParent<PlayerScript>() != owner)
                     {
                         if (hasHat)
                         {
@@ -67,7 +67,7 @@ public class ProjectileScript : MonoBehaviour
                     owner.ResetArrow();
                     isMoving = false;
                 }
-                else if ((levelMask.value & 1 << ray.transform.gameObject.layer) > 0)
+                else if ((levelMask.value & 1 << hit.transform.gameObject.layer) > 0)
                 {
                     onHit.Invoke();
                     if (hasHat)
@@ -75,22 +75,22 @@ public class ProjectileScript : MonoBehaviour
                         hat.parent.SetParent(null, true);
                         hasHat = false;
                     }
-                    fakeParent.position = ray.point;
+                    fakeParent.position = hit.point;
                     fakeParent.rotation = transform.rotation;
-                    fakeParent.parent = ray.transform;
-                    hitNormal = ray.normal;
-                    transform.position = ray.point;
-                    owner.ProjectileHit(ray.point, ray.normal);
+                    fakeParent.parent = hit.transform;
+                    hitNormal = hit.normal;
+                    transform.position = hit.point;
+                    owner.ProjectileHit(hit.point, hit.normal);
                     // The hit point closes the arc, so a teleport ends exactly where the arrow
                     // stuck.
                     arch.Add(transform.position);
                     isMoving = false;
                 }
-                else if ((hatMask.value & 1 << ray.transform.gameObject.layer) > 0)
+                else if ((hatMask.value & 1 << hit.transform.gameObject.layer) > 0)
                 {
                     onHit.Invoke();
                     hasHat = true;
-                    hat = ray.transform;
+                    hat = hit.transform;
                     // The hat keeps flying with the arrow; isMoving stays true, so a hat does not
                     // stop the shot.
                     hat.parent.SetParent(transform, true);
